@@ -311,9 +311,9 @@ namespace SoldeVex.PriveBex.Implementation.PA.Validation
                                 }
                             }
 
-                            var autoWages = db.GetData("", new List<WhereClause>());
+                            var autoWages = db.GetData("PHRPAAUTOWAGE", new List<WhereClause>());
                             var podAutoWages = from x in autoWages.AsParallel().ToList()
-                                               where (x["MovemenetType"] + "" == mov_type || x["MovemenetType"] + "" == "*") &&
+                                               where (x["MovementType"] + "" == mov_type || x["MovementType"] + "" == "*") &&
                                                     (x["MovementReason"] + "" == mov_reason || x["MovementReason"] + "" == "*") &&
                                                     (x["EmployeeStatus"] + "" == emp_status || x["EmployeeStatus"] + "" == "*") &&
                                                     (x["EmployeeType"] + "" == emp_type || x["EmployeeType"] + "" == "*") &&
@@ -413,7 +413,7 @@ namespace SoldeVex.PriveBex.Implementation.PA.Validation
                                 var mdLoan = db.GetData("PHRPA0033", whcI);
                                 SolreraDataTable mdtableI = new SolreraDataTable(db, "PHRPA0033");
                                 List<TableStructure> lsStrI = mdtableI.FieldStructure = db
-                                    .GetTableStructure("PHRPA0032").ToList<TableStructure>();
+                                    .GetTableStructure("PHRPA0033").ToList<TableStructure>();
                                 mdtableI.DeleteDataRows = mdLoan.ToList<Dictionary<string, object>>();
                                 mdtableI.SaveNonCommit();
                             }

@@ -398,7 +398,7 @@ namespace SoldeVex.PriveBex.Implementation.PA.Validation
                     List<WhereClause> param1 = new List<WhereClause>();
 
                     param1.Clear();
-                    param1.Add(new WhereClause { FieldName = "Parameter", Operator = WhereClauseOperator.LesserEqual, TargetValue = "GAJIPOKOKWT" });
+                    param1.Add(new WhereClause { FieldName = "Parameter", Operator = WhereClauseOperator.Equal, TargetValue = "GAJIPOKOKWT" });
                     Dictionary<string, dynamic> param2 = db.GetData("PCMEPGENPARAM", param1).FirstOrDefault();
                     string cekWageType = param2["Value1"].ToString();
 
@@ -658,7 +658,7 @@ namespace SoldeVex.PriveBex.Implementation.PA.Validation
                 }
                 else if (Int32.Parse(yearStart) < Int32.Parse(yearNow))
                 {
-                    if (-Int32.Parse(keyDateStart) >= 9000)
+                    if (Int32.Parse(conditionalDate2) - Int32.Parse(keyDateStart) >= 9000)
                     {
                         dataHead = GetMessage.Get("MDVAL10", User.LangId);
                     }
@@ -763,7 +763,7 @@ namespace SoldeVex.PriveBex.Implementation.PA.Validation
 
                             param1.Clear();
                             param1.Add(new WhereClause { FieldName = "EmployeeID", Operator = WhereClauseOperator.Equal, TargetValue = pEmpID });
-                            param1.Add(new WhereClause { FieldName = "AbsenceQuotaType", Operator = WhereClauseOperator.Equal, TargetValue = data11["QuotaType"].ToString() });
+                            param1.Add(new WhereClause { FieldName = "AbsenceQuotaType", Operator = WhereClauseOperator.Equal, TargetValue = data11["AbsenceQuotaType"].ToString() });
                             param1.Add(new WhereClause { FieldName = "StartDeduction", Operator = WhereClauseOperator.LesserEqual, TargetValue = keyDateStart }); ;
                             param1.Add(new WhereClause { FieldName = "EndDeduction", Operator = WhereClauseOperator.GreaterEqual, TargetValue = keyDateEnd });
 
@@ -802,7 +802,7 @@ namespace SoldeVex.PriveBex.Implementation.PA.Validation
 
                                                 List<WhereClause> data31 = new List<WhereClause>();
                                                 data31.Add(new SoldeVex.PriveBex.Data.Access.WhereClause { FieldName = "EmployeeID", Operator = WhereClauseOperator.Equal, TargetValue = pEmpID });
-                                                data31.Add(new SoldeVex.PriveBex.Data.Access.WhereClause { FieldName = "AbsenceQuotaType", Operator = WhereClauseOperator.Equal, TargetValue = data11["QuotaType"].ToString() });
+                                                data31.Add(new SoldeVex.PriveBex.Data.Access.WhereClause { FieldName = "AbsenceQuotaType", Operator = WhereClauseOperator.Equal, TargetValue = data11["AbsenceQuotaType"].ToString() });
                                                 data31.Add(new SoldeVex.PriveBex.Data.Access.WhereClause { FieldName = "StartDeduction", Operator = WhereClauseOperator.LesserEqual, TargetValue = keyDateStart });
                                                 data31.Add(new SoldeVex.PriveBex.Data.Access.WhereClause { FieldName = "EndDeduction", Operator = WhereClauseOperator.GreaterEqual, TargetValue = keyDateEnd });
 
@@ -810,7 +810,7 @@ namespace SoldeVex.PriveBex.Implementation.PA.Validation
 
                                                 data31.Clear();
                                                 data31.Add(new SoldeVex.PriveBex.Data.Access.WhereClause { FieldName = "EmployeeID", Operator = WhereClauseOperator.Equal, TargetValue = pEmpID });
-                                                data31.Add(new SoldeVex.PriveBex.Data.Access.WhereClause { FieldName = "AbsenceQuotaType", Operator = WhereClauseOperator.Equal, TargetValue = data11["QuotaType"].ToString() });
+                                                data31.Add(new SoldeVex.PriveBex.Data.Access.WhereClause { FieldName = "AbsenceQuotaType", Operator = WhereClauseOperator.Equal, TargetValue = data11["AbsenceQuotaType"].ToString() });
                                                 data31.Add(new SoldeVex.PriveBex.Data.Access.WhereClause { FieldName = "StartDeduction", Operator = WhereClauseOperator.LesserEqual, TargetValue = newStartDate });
                                                 data31.Add(new SoldeVex.PriveBex.Data.Access.WhereClause { FieldName = "EndDeduction", Operator = WhereClauseOperator.GreaterEqual, TargetValue = newEndDate });
 
@@ -843,7 +843,7 @@ namespace SoldeVex.PriveBex.Implementation.PA.Validation
 
                                             param1.Clear();
                                             param1.Add(new SoldeVex.PriveBex.Data.Access.WhereClause { FieldName = "EmployeeID", Operator = WhereClauseOperator.Equal, TargetValue = pEmpID });
-                                            param1.Add(new SoldeVex.PriveBex.Data.Access.WhereClause { FieldName = "AbsenceQuotaType", Operator = WhereClauseOperator.Equal, TargetValue = data11["QuotaType"].ToString() });
+                                            param1.Add(new SoldeVex.PriveBex.Data.Access.WhereClause { FieldName = "AbsenceQuotaType", Operator = WhereClauseOperator.Equal, TargetValue = data11["AbsenceQuotaType"].ToString() });
                                             param1.Add(new SoldeVex.PriveBex.Data.Access.WhereClause { FieldName = "StartDeduction", Operator = WhereClauseOperator.LesserEqual, TargetValue = keyDateStart });
                                             param1.Add(new SoldeVex.PriveBex.Data.Access.WhereClause { FieldName = "EndDeduction", Operator = WhereClauseOperator.GreaterEqual, TargetValue = keyDateEnd });
                                             db.UpdateData("PHRPA0017", dataField, param1);
@@ -930,7 +930,7 @@ namespace SoldeVex.PriveBex.Implementation.PA.Validation
                             param1.Add(new WhereClause { FieldName = "StartDeduction", Operator = WhereClauseOperator.LesserEqual, TargetValue = keyDateStart});
                             param1.Add(new WhereClause { FieldName = "EndDeduction", Operator = WhereClauseOperator.GreaterEqual, TargetValue = keyDateEnd });
                             db.UpdateData("PHRPA0017", dataField, param1);
-                            dataHead.type = MessageType.E;
+                            dataHead.type = MessageType.S;
                         }
                         else if (absenceDeductionType == "3")
                         {
@@ -1051,7 +1051,7 @@ namespace SoldeVex.PriveBex.Implementation.PA.Validation
                     if (tableName == "PHRPA0018" && action == ActionSave.Delete)
                     {
                         string pAbsenceType = dataEntity["AbsenceType"].ToString();
-                        string pEmpID = keyEntity["emp_id"].ToString();
+                        string pEmpID = keyEntity["EmployeeID"].ToString();
                         DateTime pStartDate = DateConverter.Instance.DateStrDB8ToDatetime(keyDateStart);
                         DateTime pEndDate = DateConverter.Instance.DateStrDB8ToDatetime(keyDateEnd);
                         string pLeaveQuota = dataEntity["LeaveQuota"].ToString();
@@ -1727,7 +1727,7 @@ namespace SoldeVex.PriveBex.Implementation.PA.Validation
                         if (resDataApp.Count() > 0)
                         {
                             param.Clear();
-                            param.Add(new WhereClause { FieldName = "Parameter", Operator = WhereClauseOperator.LesserEqual, TargetValue = "ERECBLOCAPPLY" });
+                            param.Add(new WhereClause { FieldName = "Parameter", Operator = WhereClauseOperator.Equal, TargetValue = "ERECBLOCAPPLY" });
                             IEnumerable<Dictionary<string, dynamic>> resQuery2 = db.GetData("PCMEPGENPARAM", param);
                             if (resQuery2.Count() > 0)
                             {
