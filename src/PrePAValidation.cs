@@ -892,7 +892,7 @@ namespace SoldeVex.PriveBex.Implementation.PA.Validation
                             param1.Add(new WhereClause { FieldName = "DateSpecified", Operator = WhereClauseOperator.LesserEqual, TargetValue = keyDateEnd });
                             param1.Add(new WhereClause { FieldName = "DateSpecified", Operator = WhereClauseOperator.GreaterEqual, TargetValue = keyDateStart });
 
-                            Dictionary<string, dynamic> data4 = db.GetData("PHRTMWSCAL", param1).FirstOrDefault();
+                            IEnumerable<Dictionary<string, dynamic>> data4 = db.GetData("PHRTMWSCAL", param1).ToList();
                             if (data4 == null || data4.Count() == 0)
                             {
                                 dataHead = GetMessage.Get("MDVAL16", User.LangId);
