@@ -28,7 +28,7 @@ namespace SoldeVex.PriveBex.Data.Element
 
         /// <summary>
         /// Deletes, updates and inserts the rows, in that order. The token names the host's unit of
-        /// work; each statement is committed as it runs, committing is left to the database.
+        /// work; MariaDB commits each statement as it runs, so no commit is left for the host.
         /// </summary>
         public void SaveNonCommit(string token = null)
         {
