@@ -615,6 +615,7 @@ namespace SoldeVex.PriveBex.Implementation.PA.Validation
                 if (Decimal.Parse(duration) < 1)
                 {
                     dataHead = GetMessage.Get("MDVAL9", User.LangId);
+                    return dataHead;
                 }
                 else
                 {
@@ -737,6 +738,7 @@ namespace SoldeVex.PriveBex.Implementation.PA.Validation
                                 if (holidayAbsQuota > priAbsQuota)
                                 {
                                     dataHead = GetMessage.Get("MDVAL12", User.LangId);
+                                    return dataHead;
                                 }
                                 else if (holidayAbsQuota <= priAbsQuota)
                                 {
@@ -1028,6 +1030,7 @@ namespace SoldeVex.PriveBex.Implementation.PA.Validation
                         else
                         {
                             dataHead = GetMessage.Get("MDVAL21", User.LangId);
+                            return dataHead;
                         }
 
                         param1.Clear();
@@ -1432,6 +1435,7 @@ namespace SoldeVex.PriveBex.Implementation.PA.Validation
                         message.id = "";
                         message.text = "E# Overtime collision with Absence";
                         message.type = MessageType.S;
+                        return message;
                     }
 
                     if (msgType1 == "W")
@@ -1439,6 +1443,7 @@ namespace SoldeVex.PriveBex.Implementation.PA.Validation
                         message.id = "";
                         message.text = "W# Overtime collision with Absence";
                         message.type = MessageType.S;
+                        return message;
                     }
                 }
                 else

@@ -86,13 +86,18 @@ namespace SoldeVex.PriveBex.Tests
         [InlineData(0, "1730", "1930", "2", null)]
         [InlineData(0, "1700", "1900", "2", "Overtime collision with Working Schedule")]
         [InlineData(0, "2100", "2200", "1", "Overtime does not intersect with Attendance")]
-        [InlineData(1, "1730", "1800", "0.5", "MDVAL9 Overtime must last at least one hour")]
+        [InlineData(0, "1730", "1800", "0.5", "MDVAL9 Overtime must last at least one hour")]
         [InlineData(-1, "1730", "1930", "2", "MDVAL10 Overtime is too old to be entered")]
-        public void CheckValidationTM_Overtime(int years, string startTime, string endTime, string duration, string refusal)
+        [InlineData(0, "1730", "1900", "1.5", "Overtime collision with Absence", "T100")]
+        public void CheckValidationTM_Overtime(int years, string startTime, string endTime, string duration, string refusal, string absenceType = null)
         {
             Clear("EmployeeID", "T05", "PHRPA0016", "PHRPA0018", "PHRPA0019");
             string day = Date(years);
             ScheduleRows("T05", day);
+            if (absenceType != null)
+            {
+                Put("PHRPA0018", "EmployeeID=T05 AbsenceType=" + absenceType + " StartDate=" + day + " EndDate=" + day);
+            }
             Put("PHRPA0019", "EmployeeID=T05 StartDate=" + day + " EndDate=" + day + " StartTime=0800 EndTime=2000");
             Assert.Equal(refusal, Refusal("PrePAValidation.CheckValidationTM PHRPA0016 Add EmployeeID=T05 StartDate=" + day + " EndDate=" + day +
                 " StartTime=" + startTime + " EndTime=" + endTime + " Duration=" + duration));
@@ -121,7 +126,7 @@ namespace SoldeVex.PriveBex.Tests
             Put("PCMEPGENPARAM", "Parameter=HR_TM_ABSENCE_DEDUCTION_TYPE StartDate=19000101 EndDate=99991231 Value1=" + deductionType);
             Put("PHRTMABSTYP", "AbsenceType=T100 StartDate=19000101 EndDate=99991231 QuotaDeduction=Y LeaveQuota= AbsenceQuotaType=Q7");
             Put("PHRTMABSTYP", "AbsenceType=T200 StartDate=19000101 EndDate=99991231 QuotaDeduction=N LeaveQuota=2 AbsenceQuotaType=");
-            Put("PHRTMABSTYP", "AbsenceType=3800 StartDate=19000101 EndDate=99991231 QuotaDeduction=N LeaveQuota=10 AbsenceQuotaType=");
+            Put("PHRTMABSTYP", "AbsenceType=3800 StartDate=19000101 EndDate=99991231 QuotaDeduction=N LeaveQuota=2 AbsenceQuotaType=");
             Put("PHRPA0017", "EmployeeID=T07 AbsenceQuotaType=Q7 StartDeduction=" + Year + "0101 EndDeduction=" + Year + "1231 OriginalQuota=12 RemainQuota=10");
             Put("PHRPA0002", "EmployeeID=T07 StartDate=" + Date(0, -30) + " EndDate=99991231 MovementType=01");
             Put("PHRPA0018", "EmployeeID=T07 AbsenceType=T100 StartDate=" + Year + "0201 EndDate=" + Year + "0201");
@@ -140,11 +145,17 @@ namespace SoldeVex.PriveBex.Tests
         [InlineData("T100", "0201", "0201", "000000 This record already exists")]
         [InlineData("T100", "-0105", "-0107", "MDVAL11 Absence may not be entered for a past year")]
         [InlineData("T200", "0105", "0107", "MDVAL12 The absence is longer than the leave quota of its type")]
+        [InlineData("3800", "0105", "0107", "MDVAL12 The absence is longer than the leave quota of its type")]
         [InlineData("3800", "0105", "0105", "MDVAL22 This absence can be taken only after a year of service")]
+        [InlineData("3800", "0105", "0105", "MDVAL21 This absence can be taken only once", "3800")]
         [InlineData("T100", "+0105", "+0105", "MDVAL15 The employee has no absence quota for this period")]
-        public void CheckValidationTM_AbsenceAdded(string absenceType, string start, string end, string refusal)
+        public void CheckValidationTM_AbsenceAdded(string absenceType, string start, string end, string refusal, string storedType = null)
         {
             AbsenceRows("1");
+            if (storedType != null)
+            {
+                Put("PHRPA0018", "EmployeeID=T07 AbsenceType=" + storedType + " StartDate=" + Year + "0401 EndDate=" + Year + "0401");
+            }
             string year = start.StartsWith("-") ? (int.Parse(Year) - 2).ToString() : start.StartsWith("+") ? (int.Parse(Year) + 1).ToString() : Year;
             Assert.Equal(refusal, Refusal(Absence("Add", absenceType, year + start.TrimStart('-', '+'), year + end.TrimStart('-', '+'))));
         }
