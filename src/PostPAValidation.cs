@@ -189,7 +189,7 @@ namespace SoldeVex.PriveBex.Implementation.PA.Validation
                                 List<Dictionary<string, object>> mdTransaction = new List<Dictionary<string, object>>();
                                 mdTransaction.Add(dataData);
                                 // A failed insert is recorded in pMessage as an error and does not
-                                // abort the remaining rules or the hook.
+                                // abort the remaining rules or the hook, which returns it as its response.
                                 try
                                 {
                                     SolreraDataTable mdAutoFREM = new SolreraDataTable(db, "PHRPA0052");
@@ -401,9 +401,9 @@ namespace SoldeVex.PriveBex.Implementation.PA.Validation
                             string loantype = keyEntity["LoanType"].ToString();
                             string sequence = keyEntity["Sequence"].ToString();
 
-                            // Each detail table is deleted in its own try block with errors
-                            // ignored, so a failure in one table does not stop deletion in the
-                            // others. SaveNonCommit leaves committing to the caller.
+                            // Each detail table is deleted in its own try block, so a failure in
+                            // one table does not stop deletion in the others; the failure is
+                            // recorded in pMessage. SaveNonCommit leaves committing to the caller.
                             try
                             {
                                 List<WhereClause> whcI = new List<WhereClause>();
@@ -417,7 +417,11 @@ namespace SoldeVex.PriveBex.Implementation.PA.Validation
                                 mdtableI.DeleteDataRows = mdLoan.ToList<Dictionary<string, object>>();
                                 mdtableI.SaveNonCommit();
                             }
-                            catch (Exception) { }
+                            catch (Exception ex)
+                            {
+                                pMessage.type = MessageType.error;
+                                pMessage.text = ex.Message;
+                            }
 
                             try
                             {
@@ -432,7 +436,11 @@ namespace SoldeVex.PriveBex.Implementation.PA.Validation
                                 mdtableI.DeleteDataRows = mdLoan.ToList<Dictionary<string, object>>();
                                 mdtableI.SaveNonCommit();
                             }
-                            catch (Exception) { }
+                            catch (Exception ex)
+                            {
+                                pMessage.type = MessageType.error;
+                                pMessage.text = ex.Message;
+                            }
 
                             try
                             {
@@ -447,8 +455,16 @@ namespace SoldeVex.PriveBex.Implementation.PA.Validation
                                 mdtableI.DeleteDataRows = mdLoan.ToList<Dictionary<string, object>>();
                                 mdtableI.SaveNonCommit();
                             }
-                            catch (Exception) { }
+                            catch (Exception ex)
+                            {
+                                pMessage.type = MessageType.error;
+                                pMessage.text = ex.Message;
+                            }
                         }
+                    if (pMessage.type == MessageType.error)
+                    {
+                        parameters["response"] = pMessage;
+                    }
                 }
             }
             catch (Exception ex)
@@ -573,7 +589,7 @@ namespace SoldeVex.PriveBex.Implementation.PA.Validation
                             whcEST.Add(new WhereClause() { FieldName = "StartDate", Operator = WhereClauseOperator.OpLessThanOrEqual, TargetValue = enddate });
                             whcEST.Add(new WhereClause() { FieldName = "EndDate", Operator = WhereClauseOperator.OpGreaterThanOrEqual, TargetValue = enddate });
                             Dictionary<string, object> keyEntityPos = db.GetData("PHROM0001", whcEST).FirstOrDefault();
-                            SoldeVex.PriveBex.Data.Element.InsertData.Instance.DelimitObject(enddate, PositionID, "P", "" + keyEntityPos["StartDate"], "" + keyEntityPos["EndDate"], Token, ref response);
+                            SoldeVex.PriveBex.Data.Element.InsertData.Instance.DelimitObject(enddate, PositionID, "P", "" + keyEntityPos?["StartDate"], "" + keyEntityPos?["EndDate"], Token, ref response);
                             if (!string.IsNullOrEmpty(response.text))
                             {
                                 response = GetMessage.GetMessageWithParam("000005", userData.LangId, message);
@@ -751,8 +767,11 @@ namespace SoldeVex.PriveBex.Implementation.PA.Validation
                 {
                     if (PositionId != "")
                     {
-                        dataEU["VacancyStatus"] = "V";
-                        dataData["RecPublish"] = dataEU["RecPublish"].ToString();
+                        if (dataEU != null)
+                        {
+                            dataEU["VacancyStatus"] = "V";
+                            dataData["RecPublish"] = dataEU["RecPublish"].ToString();
+                        }
                         dataData["VacancyStatus"] = "V";
                         if (UpdLong == "0")
                         {

@@ -139,6 +139,7 @@ namespace SoldeVex.PriveBex.Tests
         [InlineData("Approve", null, "20260101 99991231 ")]
         [InlineData("Approve", "V", "20200101 99991231 ")]
         [InlineData("Reject", "", "20200101 99991231 V")]
+        [InlineData("Reject", null, "20260101 99991231 V")]
         public void UpdatePositionDetail_KeepsTheVacancyOfThePosition(string action, string storedVacancy, string expected)
         {
             Clear("ObjectID", "P18", "PHROM0006");
