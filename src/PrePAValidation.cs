@@ -237,7 +237,8 @@ namespace SoldeVex.PriveBex.Implementation.PA.Validation
                     if (action == ActionSave.Add || action == ActionSave.Edit)
                     {
                         param.Clear();
-                        param.Add(new WhereClause { FieldName = "EmployeeID", Operator = WhereClauseOperator.Equal, TargetValue = emp_id });
+                        param.Add(new WhereClause { FieldName = "IDCard", Operator = WhereClauseOperator.Equal, TargetValue = idCard });
+                        param.Add(new WhereClause { FieldName = "EmployeeID", Operator = WhereClauseOperator.NotEqual, TargetValue = emp_id });
                         Dictionary<string, dynamic> employeeData = db.GetData("PHRPA0001", param).FirstOrDefault();
                         if (employeeData != null)
                         {
@@ -262,7 +263,8 @@ namespace SoldeVex.PriveBex.Implementation.PA.Validation
                     if (action == ActionSave.Add || action == ActionSave.Edit)
                     {
                         param.Clear();
-                        param.Add(new WhereClause { FieldName = "EmployeeID", Operator = WhereClauseOperator.Equal, TargetValue = emp_id });
+                        param.Add(new WhereClause { FieldName = "IDCard", Operator = WhereClauseOperator.Equal, TargetValue = idCard });
+                        param.Add(new WhereClause { FieldName = "EmployeeID", Operator = WhereClauseOperator.NotEqual, TargetValue = emp_id });
                         Dictionary<string, dynamic> employeeData = db.GetData("PHRPA0001", param).FirstOrDefault();
                         if (employeeData != null)
                         {
@@ -583,7 +585,7 @@ namespace SoldeVex.PriveBex.Implementation.PA.Validation
                 param1.Add(new WhereClause { FieldName = "StartDate", Operator = WhereClauseOperator.LesserEqual, TargetValue = keyDateStart });
                 param1.Add(new WhereClause { FieldName = "EndDate", Operator = WhereClauseOperator.GreaterEqual, TargetValue = keyDateEnd });
                 Dictionary<string, dynamic> data18 = db.GetData("PHRPA0025", param1).FirstOrDefault();
-                string workSchdule = data18["WorkScheduleType"].ToString();
+                string workSchdule = data18?["WorkScheduleType"].ToString();
 
                 if (workSchdule == null)
                 {
@@ -604,7 +606,7 @@ namespace SoldeVex.PriveBex.Implementation.PA.Validation
                 param1.Add(new WhereClause { FieldName = "StartDate", Operator = WhereClauseOperator.LesserEqual, TargetValue = keyDateStart });
                 param1.Add(new WhereClause { FieldName = "EndDate", Operator = WhereClauseOperator.GreaterEqual, TargetValue = keyDateEnd });
                 Dictionary<string, dynamic> data18 = db.GetData("PHRPA0025", param1).FirstOrDefault();
-                string workSchdule = data18["WorkScheduleType"].ToString();
+                string workSchdule = data18?["WorkScheduleType"].ToString();
 
                 if (workSchdule == null)
                 {
@@ -638,7 +640,7 @@ namespace SoldeVex.PriveBex.Implementation.PA.Validation
                 param1.Add(new WhereClause { FieldName = "StartDate", Operator = WhereClauseOperator.LesserEqual, TargetValue = keyDateStart });
                 param1.Add(new WhereClause { FieldName = "EndDate", Operator = WhereClauseOperator.GreaterEqual, TargetValue = keyDateEnd });
                 Dictionary<string, dynamic> data18 = db.GetData("PHRPA0025", param1).FirstOrDefault();
-                string workSchdule = data18["WorkScheduleType"].ToString();
+                string workSchdule = data18?["WorkScheduleType"].ToString();
 
                 if (workSchdule == null)
                 {
@@ -716,6 +718,39 @@ namespace SoldeVex.PriveBex.Implementation.PA.Validation
                     param1.Add(new WhereClause { FieldName = "EndDate", Operator = WhereClauseOperator.GreaterEqual, TargetValue = today });
                     Dictionary<string, dynamic> data1 = db.GetData("PHRTMABSTYP", param1).FirstOrDefault();
                     string quotaDeduction = data1["QuotaDeduction"].ToString();
+
+                    if (pAbsenceType == "3800" && (action == ActionSave.Add))
+                    {
+                        param1.Clear();
+                        param1.Add(new WhereClause { FieldName = "EmployeeID", Operator = WhereClauseOperator.Equal, TargetValue = pEmpID });
+                        param1.Add(new WhereClause { FieldName = "AbsenceType", Operator = WhereClauseOperator.Equal, TargetValue = "3800" });
+                        IEnumerable<Dictionary<string, dynamic>> data11 = db.GetData("PHRPA0018", param1);
+                        if (data11.Count() == 0)
+                        {
+                            dataHead.type = MessageType.S;
+                        }
+                        else
+                        {
+                            dataHead = GetMessage.Get("MDVAL21", User.LangId);
+                            return dataHead;
+                        }
+
+                        param1.Clear();
+                        param1.Add(new WhereClause { FieldName = "EmployeeID", Operator = WhereClauseOperator.Equal, TargetValue = pEmpID });
+                        param1.Add(new WhereClause { FieldName = "MovementType", Operator = WhereClauseOperator.Equal, TargetValue = "01" });
+                        Dictionary<string, dynamic> data13 = db.GetData("PHRPA0002", param1).FirstOrDefault();
+                        DateTime junedt = DateConverter.Instance.DateStrDB8ToDatetime(data13["StartDate"].ToString());
+                        TimeSpan diff = DateTime.Today - junedt;
+                        if (diff.TotalDays <= 365)
+                        {
+                            dataHead = GetMessage.Get("MDVAL22", User.LangId);
+                            return dataHead;
+                        }
+                        else
+                        {
+                            dataHead.type = MessageType.S;
+                        }
+                    }
 
                     if (quotaDeduction == "N")
                     {                       
@@ -808,7 +843,7 @@ namespace SoldeVex.PriveBex.Implementation.PA.Validation
                                                 data31.Add(new SoldeVex.PriveBex.Data.Access.WhereClause { FieldName = "StartDeduction", Operator = WhereClauseOperator.LesserEqual, TargetValue = keyDateStart });
                                                 data31.Add(new SoldeVex.PriveBex.Data.Access.WhereClause { FieldName = "EndDeduction", Operator = WhereClauseOperator.GreaterEqual, TargetValue = keyDateEnd });
 
-                                                db.UpdateData("PHRPA0017", dataField, data31);
+                                                List<WhereClause> data30 = new List<WhereClause>(data31);
 
                                                 data31.Clear();
                                                 data31.Add(new SoldeVex.PriveBex.Data.Access.WhereClause { FieldName = "EmployeeID", Operator = WhereClauseOperator.Equal, TargetValue = pEmpID });
@@ -819,6 +854,7 @@ namespace SoldeVex.PriveBex.Implementation.PA.Validation
                                                 Dictionary<string, dynamic> dataNew = db.GetData("PHRPA0017", data31).FirstOrDefault();
 
                                                 int remainQuoto = int.Parse(dataNew["RemainQuota"].ToString()) - kelebihan;
+                                                db.UpdateData("PHRPA0017", dataField, data30);
 
                                                 dataField.Clear();
                                                 dataField.Add(new SolreraDataField { FieldName = "RemainQuota", FieldDataType = DataType.String, DataValue = remainQuoto.ToString() });
@@ -1014,38 +1050,6 @@ namespace SoldeVex.PriveBex.Implementation.PA.Validation
                         else
                         {
 
-                        }
-                    }
-
-                    if (pAbsenceType == "3800" && (action == ActionSave.Add))
-                    {
-                        param1.Clear();
-                        param1.Add(new WhereClause { FieldName = "EmployeeID", Operator = WhereClauseOperator.Equal, TargetValue = pEmpID });
-                        param1.Add(new WhereClause { FieldName = "AbsenceType", Operator = WhereClauseOperator.Equal, TargetValue = "3800" });
-                        IEnumerable<Dictionary<string, dynamic>> data11 = db.GetData("PHRPA0018", param1);
-                        if (data11.Count() == 0)
-                        {
-                            dataHead.type = MessageType.S;
-                        }
-                        else
-                        {
-                            dataHead = GetMessage.Get("MDVAL21", User.LangId);
-                            return dataHead;
-                        }
-
-                        param1.Clear();
-                        param1.Add(new WhereClause { FieldName = "EmployeeID", Operator = WhereClauseOperator.Equal, TargetValue = pEmpID });
-                        param1.Add(new WhereClause { FieldName = "MovementType", Operator = WhereClauseOperator.Equal, TargetValue = "01" });
-                        Dictionary<string, dynamic> data13 = db.GetData("PHRPA0002", param1).FirstOrDefault();
-                        DateTime junedt = DateConverter.Instance.DateStrDB8ToDatetime(data13["StartDate"].ToString());
-                        TimeSpan diff = DateTime.Today - junedt;
-                        if (diff.TotalDays <= 365)
-                        {
-                            dataHead = GetMessage.Get("MDVAL22", User.LangId);
-                        }
-                        else
-                        {
-                            dataHead.type = MessageType.S;
                         }
                     }
                 }
@@ -1481,7 +1485,7 @@ namespace SoldeVex.PriveBex.Implementation.PA.Validation
 
 
                 Dictionary<string, dynamic> rowAttendanceFirst = db.GetDataDictionaryByQuery(sqldb.QuerySelectEndTimeWorkSchedule(emp_id, keyDateStart, keyDateEnd), out emp_idLogin).FirstOrDefault();
-                string attendanceFirstEnd = rowAttendanceFirst["EndTime"].ToString();
+                string attendanceFirstEnd = rowAttendanceFirst?["EndTime"].ToString();
 
                 string attendanceSecondStart = test.OrderBy(x => (string)x["StartDate"].ToString()).ThenBy(x => (string)x["StartTime"].ToString())
                                                  .Select(x => (string)(x["StartDate"].ToString() + x["StartTime"].ToString()))
@@ -1512,7 +1516,7 @@ namespace SoldeVex.PriveBex.Implementation.PA.Validation
                     }
                 }
 
-                if ((keyDateStart + attendanceFirstEnd).CompareTo(keyDateStart + time_start) > 0 || attendanceSecondEnd.CompareTo(keyDateEnd + time_end) < 0)
+                if ((keyDateStart + attendanceFirstEnd).CompareTo(keyDateStart + time_start) > 0 || attendanceSecondEnd?.CompareTo(keyDateEnd + time_end) < 0)
                 {
                     if (msgType == "E")
                     {
@@ -1527,7 +1531,7 @@ namespace SoldeVex.PriveBex.Implementation.PA.Validation
                     }
                 }
                 
-                if (attendanceSecondEnd.CompareTo(keyDateStart + time_start) >= 0 && attendanceSecondEnd.CompareTo(keyDateEnd + time_end) >= 0)
+                if (attendanceSecondEnd?.CompareTo(keyDateStart + time_start) >= 0 && attendanceSecondEnd.CompareTo(keyDateEnd + time_end) >= 0)
                 {
                     message.text = "OK";
                 }

@@ -42,13 +42,14 @@ namespace SoldeVex.PriveBex.Tests
         }
 
         [Theory]
-        [InlineData("PHRPA0001", "T02", "MDPERSDATCEKKTPASABRI The employee is already stored as Tom_Two")]
-        [InlineData("PHRRC0001", "T02", "MDPERSDATCEKKTPASABRI The employee is already stored as Tom_Two")]
-        [InlineData("PHRPA0001", "T02NEW", null)]
-        public void CheckValidatePersonalData_RefusesAStoredEmployeeID(string table, string employeeId, string refusal)
+        [InlineData("PHRPA0001", "Add", "T02NEW", "3201", "MDPERSDATCEKKTPASABRI The employee is already stored as Tom_Two")]
+        [InlineData("PHRRC0001", "Add", "A02", "3201", "MDPERSDATCEKKTPASABRI The employee is already stored as Tom_Two")]
+        [InlineData("PHRPA0001", "Add", "T02NEW", "3202", null)]
+        [InlineData("PHRPA0001", "Edit", "T02", "3201", null)]
+        public void CheckValidatePersonalData_RefusesTheIDCardOfAnotherEmployee(string table, string action, string employeeId, string idCard, string refusal)
         {
             Put("PHRPA0001", "EmployeeID=T02 FullName=Tom_Two IDCard=3201 BirthDate=19900101");
-            Assert.Equal(refusal, Refusal("PrePAValidation.CheckValidatePersonalData " + table + " Add IDCard=3201 EmployeeID=" + employeeId));
+            Assert.Equal(refusal, Refusal("PrePAValidation.CheckValidatePersonalData " + table + " " + action + " IDCard=" + idCard + " EmployeeID=" + employeeId));
         }
 
         [Theory]
@@ -89,11 +90,15 @@ namespace SoldeVex.PriveBex.Tests
         [InlineData(0, "1730", "1800", "0.5", "MDVAL9 Overtime must last at least one hour")]
         [InlineData(-1, "1730", "1930", "2", "MDVAL10 Overtime is too old to be entered")]
         [InlineData(0, "1730", "1900", "1.5", "Overtime collision with Absence", "T100")]
-        public void CheckValidationTM_Overtime(int years, string startTime, string endTime, string duration, string refusal, string absenceType = null)
+        [InlineData(0, "1730", "1930", "2", "MDVAL8 The employee has no work schedule", null, false)]
+        public void CheckValidationTM_Overtime(int years, string startTime, string endTime, string duration, string refusal, string absenceType = null, bool schedule = true)
         {
-            Clear("EmployeeID", "T05", "PHRPA0016", "PHRPA0018", "PHRPA0019");
+            Clear("EmployeeID", "T05", "PHRPA0016", "PHRPA0018", "PHRPA0019", "PHRPA0025");
             string day = Date(years);
-            ScheduleRows("T05", day);
+            if (schedule)
+            {
+                ScheduleRows("T05", day);
+            }
             if (absenceType != null)
             {
                 Put("PHRPA0018", "EmployeeID=T05 AbsenceType=" + absenceType + " StartDate=" + day + " EndDate=" + day);
@@ -106,10 +111,14 @@ namespace SoldeVex.PriveBex.Tests
         [Theory]
         [InlineData(0, "Attendance collision with absence")]
         [InlineData(1, null)]
-        public void CheckValidationTM_AttendanceCollidingWithAbsence(int days, string refusal)
+        [InlineData(1, "MDVAL8 The employee has no work schedule", false)]
+        public void CheckValidationTM_AttendanceCollidingWithAbsence(int days, string refusal, bool schedule = true)
         {
-            Clear("EmployeeID", "T06", "PHRPA0018");
-            ScheduleRows("T06");
+            Clear("EmployeeID", "T06", "PHRPA0018", "PHRPA0025");
+            if (schedule)
+            {
+                ScheduleRows("T06");
+            }
             Put("PHRPA0018", "EmployeeID=T06 AbsenceType=T100 StartDate=" + Date(0) + " EndDate=" + Date(0));
             Assert.Equal(refusal, Refusal("PrePAValidation.CheckValidationTM PHRPA0019 Add EmployeeID=T06 StartDate=" + Date(0, days) +
                 " EndDate=" + Date(0, days) + " StartTime=0800 EndTime=1700"));
@@ -145,19 +154,41 @@ namespace SoldeVex.PriveBex.Tests
         [InlineData("T100", "0201", "0201", "000000 This record already exists")]
         [InlineData("T100", "-0105", "-0107", "MDVAL11 Absence may not be entered for a past year")]
         [InlineData("T200", "0105", "0107", "MDVAL12 The absence is longer than the leave quota of its type")]
-        [InlineData("3800", "0105", "0107", "MDVAL12 The absence is longer than the leave quota of its type")]
+        [InlineData("3800", "0105", "0107", "MDVAL12 The absence is longer than the leave quota of its type", null, true)]
         [InlineData("3800", "0105", "0105", "MDVAL22 This absence can be taken only after a year of service")]
         [InlineData("3800", "0105", "0105", "MDVAL21 This absence can be taken only once", "3800")]
         [InlineData("T100", "+0105", "+0105", "MDVAL15 The employee has no absence quota for this period")]
-        public void CheckValidationTM_AbsenceAdded(string absenceType, string start, string end, string refusal, string storedType = null)
+        public void CheckValidationTM_AbsenceAdded(string absenceType, string start, string end, string refusal, string storedType = null, bool longService = false)
         {
             AbsenceRows("1");
+            if (longService)
+            {
+                Clear("EmployeeID", "T07", "PHRPA0002");
+                Put("PHRPA0002", "EmployeeID=T07 StartDate=" + Date(-2) + " EndDate=99991231 MovementType=01");
+            }
             if (storedType != null)
             {
                 Put("PHRPA0018", "EmployeeID=T07 AbsenceType=" + storedType + " StartDate=" + Year + "0401 EndDate=" + Year + "0401");
             }
             string year = start.StartsWith("-") ? (int.Parse(Year) - 2).ToString() : start.StartsWith("+") ? (int.Parse(Year) + 1).ToString() : Year;
             Assert.Equal(refusal, Refusal(Absence("Add", absenceType, year + start.TrimStart('-', '+'), year + end.TrimStart('-', '+'))));
+        }
+
+        [Theory]
+        [InlineData("T100", "2", null, "MDVAL14 The next year's quota could not be deducted")]
+        [InlineData("3800", "10", "3800", "MDVAL21 This absence can be taken only once")]
+        [InlineData("3800", "10", null, "MDVAL22 This absence can be taken only after a year of service")]
+        public void CheckValidationTM_RefusedAbsenceLeavesTheQuotaAsItWas(string absenceType, string remainQuota, string storedType, string refusal)
+        {
+            AbsenceRows("1");
+            Put("PHRTMABSTYP", "AbsenceType=3800 StartDate=19000101 EndDate=99991231 QuotaDeduction=Y LeaveQuota= AbsenceQuotaType=Q7");
+            Put("PHRPA0017", "EmployeeID=T07 AbsenceQuotaType=Q7 StartDeduction=" + Year + "0101 EndDeduction=" + Year + "1231 OriginalQuota=12 RemainQuota=" + remainQuota);
+            if (storedType != null)
+            {
+                Put("PHRPA0018", "EmployeeID=T07 AbsenceType=" + storedType + " StartDate=" + Year + "0401 EndDate=" + Year + "0401");
+            }
+            Assert.Equal(refusal, Refusal(Absence("Add", absenceType, Year + "0105", Year + "0107")));
+            Assert.Equal(new[] { remainQuota }, Values("PHRPA0017", "EmployeeID", "T07", "RemainQuota"));
         }
 
         [Theory]
