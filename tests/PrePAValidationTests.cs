@@ -126,8 +126,9 @@ namespace SoldeVex.PriveBex.Tests
 
         private static readonly string Year = Date(1).Substring(0, 4);
 
-        /// <summary>T07 works on the 5th, 6th and 7th of January next year and is off on the 8th, with a quota of 10 days of Q7.</summary>
-        private static void AbsenceRows(string deductionType)
+        /// <summary>T07 works on the 5th, 6th and 7th of January next year and is off on the 8th, with a quota of remainQuota days of Q7
+        /// and, when storedType is given, an absence of that type on the 1st of April.</summary>
+        private static void AbsenceRows(string deductionType, string remainQuota = "10", string storedType = null)
         {
             Clear("EmployeeID", "T07", "PHRPA0002", "PHRPA0016", "PHRPA0017", "PHRPA0018", "PHRPA0019");
             ScheduleRows("T07", Year + "0105", Year + "0106", Year + "0107");
@@ -136,10 +137,14 @@ namespace SoldeVex.PriveBex.Tests
             Put("PHRTMABSTYP", "AbsenceType=T100 StartDate=19000101 EndDate=99991231 QuotaDeduction=Y LeaveQuota= AbsenceQuotaType=Q7");
             Put("PHRTMABSTYP", "AbsenceType=T200 StartDate=19000101 EndDate=99991231 QuotaDeduction=N LeaveQuota=2 AbsenceQuotaType=");
             Put("PHRTMABSTYP", "AbsenceType=3800 StartDate=19000101 EndDate=99991231 QuotaDeduction=N LeaveQuota=2 AbsenceQuotaType=");
-            Put("PHRPA0017", "EmployeeID=T07 AbsenceQuotaType=Q7 StartDeduction=" + Year + "0101 EndDeduction=" + Year + "1231 OriginalQuota=12 RemainQuota=10");
+            Put("PHRPA0017", "EmployeeID=T07 AbsenceQuotaType=Q7 StartDeduction=" + Year + "0101 EndDeduction=" + Year + "1231 OriginalQuota=12 RemainQuota=" + remainQuota);
             Put("PHRPA0002", "EmployeeID=T07 StartDate=" + Date(0, -30) + " EndDate=99991231 MovementType=01");
             Put("PHRPA0018", "EmployeeID=T07 AbsenceType=T100 StartDate=" + Year + "0201 EndDate=" + Year + "0201");
             Put("PHRPA0019", "EmployeeID=T07 StartDate=" + Year + "0301 EndDate=" + Year + "0301 StartTime=0800 EndTime=1700");
+            if (storedType != null)
+            {
+                Put("PHRPA0018", "EmployeeID=T07 AbsenceType=" + storedType + " StartDate=" + Year + "0401 EndDate=" + Year + "0401");
+            }
         }
 
         private static string Absence(string action, string absenceType, string startDate, string endDate)
@@ -160,15 +165,11 @@ namespace SoldeVex.PriveBex.Tests
         [InlineData("T100", "+0105", "+0105", "MDVAL15 The employee has no absence quota for this period")]
         public void CheckValidationTM_AbsenceAdded(string absenceType, string start, string end, string refusal, string storedType = null, bool longService = false)
         {
-            AbsenceRows("1");
+            AbsenceRows("1", "10", storedType);
             if (longService)
             {
                 Clear("EmployeeID", "T07", "PHRPA0002");
                 Put("PHRPA0002", "EmployeeID=T07 StartDate=" + Date(-2) + " EndDate=99991231 MovementType=01");
-            }
-            if (storedType != null)
-            {
-                Put("PHRPA0018", "EmployeeID=T07 AbsenceType=" + storedType + " StartDate=" + Year + "0401 EndDate=" + Year + "0401");
             }
             string year = start.StartsWith("-") ? (int.Parse(Year) - 2).ToString() : start.StartsWith("+") ? (int.Parse(Year) + 1).ToString() : Year;
             Assert.Equal(refusal, Refusal(Absence("Add", absenceType, year + start.TrimStart('-', '+'), year + end.TrimStart('-', '+'))));
@@ -180,13 +181,8 @@ namespace SoldeVex.PriveBex.Tests
         [InlineData("3800", "10", null, "MDVAL22 This absence can be taken only after a year of service")]
         public void CheckValidationTM_RefusedAbsenceLeavesTheQuotaAsItWas(string absenceType, string remainQuota, string storedType, string refusal)
         {
-            AbsenceRows("1");
+            AbsenceRows("1", remainQuota, storedType);
             Put("PHRTMABSTYP", "AbsenceType=3800 StartDate=19000101 EndDate=99991231 QuotaDeduction=Y LeaveQuota= AbsenceQuotaType=Q7");
-            Put("PHRPA0017", "EmployeeID=T07 AbsenceQuotaType=Q7 StartDeduction=" + Year + "0101 EndDeduction=" + Year + "1231 OriginalQuota=12 RemainQuota=" + remainQuota);
-            if (storedType != null)
-            {
-                Put("PHRPA0018", "EmployeeID=T07 AbsenceType=" + storedType + " StartDate=" + Year + "0401 EndDate=" + Year + "0401");
-            }
             Assert.Equal(refusal, Refusal(Absence("Add", absenceType, Year + "0105", Year + "0107")));
             Assert.Equal(new[] { remainQuota }, Values("PHRPA0017", "EmployeeID", "T07", "RemainQuota"));
         }
